@@ -66,7 +66,10 @@ public class Host
             case "new": new GameObject(rest); break;
             case "add": Find(rest.Split(' ', 2)[1]).AddComponent(runtime.GetTypes().First(t => t.Name == rest.Split(' ')[0])); break;
             case "active": Find(rest.Split(' ', 2)[1]).SetActive(rest.StartsWith("on")); break;
-            case "move": Find(rest.Split(' ', 2)[0]).transform.position = Vector3.Parse(rest.Split(' ', 2)[1]); break;
+            case "move":
+                string[] words = rest.Split(' ');
+                Find(string.Join(" ", words.SkipLast(3))).transform.position = Vector3.Parse(string.Join(" ", words.TakeLast(3)));
+                break;
             case "scene": PrintScene(); break;
             case "select": Select(rest); break;
             case "inspect": Show(Inspect); break;
