@@ -51,7 +51,9 @@ namespace MelreNix.Soundfield
             var floatProperty = GetValue(property) as Property<float>;
             var boolProperty = GetValue(property) as Property<bool>;
             var intProperty = GetValue(property) as Property<int>;
-            var enumProperty = GetValue(property) as Property<Enum>;
+            // A Property of a concrete enum type is no Property<Enum>, since generic classes are
+            // invariant, so it is matched by its value type and reached through dynamic binding.
+            dynamic enumProperty = GetValue(property) is PropertyBase propertyBase && propertyBase.GetType().GetProperty("Value").PropertyType.IsEnum ? propertyBase : null;
             var vector3Property = GetValue(property) as Property<Vector3>;
 
             if (floatProperty != null)
@@ -89,10 +91,10 @@ namespace MelreNix.Soundfield
             {
                 GetPropertyLabelTooltip(enumProperty, ref labelString, ref tooltip);
                 Enum newValue = EditorGUILayout.EnumPopup(new GUIContent(labelString, tooltip), enumProperty.Value);
-                if (newValue != enumProperty.Value)
+                if (!newValue.Equals(enumProperty.Value))
                 {
-                    enumProperty.Value = newValue;
-                    CheckApplyMultiEditingChanges(property, newValue);
+                    enumProperty.Value = (dynamic)newValue;
+                    CheckApplyMultiEditingChanges(property, (dynamic)newValue);
                 }
             }
             else if (vector3Property != null)

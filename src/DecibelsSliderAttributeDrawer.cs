@@ -54,13 +54,13 @@ namespace MelreNix.Soundfield
                 newLabel.tooltip = propertyBaseAttribute.tooltip;
 
             float dbValue = Utils.LinearToDB(property.Value);
-            dbValue = EditorGUI.Slider(rect, newLabel, dbValue, min, max);
-            float newValue = Utils.DBToLinear(dbValue);
+            float newDbValue = EditorGUI.Slider(rect, newLabel, dbValue, min, max);
 
-            // Only a value that differs from the stored one is written to the Property and copied
-            // to the other selected targets.
-            if (newValue != property.Value)
+            // Only a slider moved off the stored value's dB is written to the Property and copied
+            // to the other selected targets, as the round trip through dB may change the float.
+            if (newDbValue != dbValue)
             {
+                float newValue = Utils.DBToLinear(newDbValue);
                 property.Value = newValue;
                 CheckApplyMultiEditingChanges(volume, newValue);
             }

@@ -66,6 +66,8 @@ namespace MelreNix.Soundfield
 
         public override void OnInspectorGUI()
         {
+            // Reads the targets' current values, which undo or a script may have changed.
+            this.serializedObject.Update();
             // Each read flag is drawn directly above the field holding its last value, with a
             // small gap between pairs.
             EditorGUILayout.PropertyField(this.readUserVoicePresence);

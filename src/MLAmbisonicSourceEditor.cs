@@ -40,6 +40,8 @@ namespace MelreNix.Soundfield
 
         public override void OnInspectorGUI()
         {
+            // Reads the targets' current values, which undo or a script may have changed.
+            this.serializedObject.Update();
             EditorGUILayout.PropertyField(this.gain);
             if (GUI.changed)
             {

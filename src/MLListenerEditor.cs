@@ -119,6 +119,8 @@ namespace MelreNix.Soundfield
 
         public override void OnInspectorGUI()
         {
+            // Reads the targets' current values, which undo or a script may have changed.
+            this.serializedObject.Update();
             // A listener counts as temporary when both DontSaveInBuild and DontSaveInEditor are
             // set (HideFlags.DontSave includes both). The banner is hidden while in or entering
             // play mode.

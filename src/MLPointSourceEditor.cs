@@ -164,6 +164,8 @@ namespace MelreNix.Soundfield
 
         public override void OnInspectorGUI()
         {
+            // Reads the targets' current values, which undo or a script may have changed.
+            serializedObject.Update();
             // PropertyField routes each field to whatever custom drawer its type or attribute is
             // mapped to.
             EditorGUILayout.PropertyField(gain);

@@ -32,7 +32,7 @@ namespace MelreNix.Soundfield
             if (definition.label != null && definition.label.Length > 0)
                 newLabel.text = definition.label;
             else
-                newLabel = label;
+                newLabel.text = label.text;
 
             if (definition.tooltip != null && definition.tooltip.Length > 0)
                 newLabel.tooltip = definition.tooltip;
@@ -44,7 +44,10 @@ namespace MelreNix.Soundfield
             float newValue = 0.0f;
             if (slider.type == SliderAttributeType.DecibelVolume)
             {
-                newValue = Utils.DBToLinear(EditorGUI.Slider(position, newLabel, Utils.LinearToDB(property.Value), Utils.LinearToDB(definition.min), Utils.LinearToDB(definition.max)));
+                // An unmoved slider keeps the stored value, which the round trip through dB may change.
+                float dbValue = Utils.LinearToDB(property.Value);
+                float newDbValue = EditorGUI.Slider(position, newLabel, dbValue, Utils.LinearToDB(definition.min), Utils.LinearToDB(definition.max));
+                newValue = newDbValue != dbValue ? Utils.DBToLinear(newDbValue) : property.Value;
             }
             else
             {

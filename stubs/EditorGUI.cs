@@ -27,6 +27,8 @@ namespace UnityEditor
     public class SerializedObject
     {
         internal readonly Dictionary<string, object> pending = new Dictionary<string, object>();
+        /// <summary>Values as first read from the first target; Update reads them again.</summary>
+        internal readonly Dictionary<string, object> read = new Dictionary<string, object>();
         public Object[] targetObjects { get; }
         public Object targetObject => targetObjects[0];
         public bool isEditingMultipleObjects => targetObjects.Length > 1;
@@ -47,11 +49,16 @@ namespace UnityEditor
             return new SerializedProperty(this, propertyPath, field);
         }
 
+        public void Update() => read.Clear();
+
         public bool ApplyModifiedProperties()
         {
             foreach (var edit in pending)
+            {
+                read[edit.Key] = edit.Value;
                 foreach (var target in targetObjects)
                     SerializedProperty.Write(target, edit.Key, edit.Value);
+            }
             bool any = pending.Count > 0;
             pending.Clear();
             return any;
@@ -98,7 +105,8 @@ namespace UnityEditor
 
         internal object value
         {
-            get => serializedObject.pending.TryGetValue(propertyPath, out object v) ? v : Read(serializedObject.targetObject, propertyPath);
+            get => serializedObject.pending.TryGetValue(propertyPath, out object v) || serializedObject.read.TryGetValue(propertyPath, out v) ? v
+                : serializedObject.read[propertyPath] = Read(serializedObject.targetObject, propertyPath);
             set { if (!Equals(value, this.value)) serializedObject.pending[propertyPath] = value; }
         }
 
