@@ -42,7 +42,7 @@ namespace MelreNix.Soundfield
 		private static void Init()
 		{
 			UpdateGUIDs();
-			EditorWindow window = GetWindow(typeof(MLGUIDResolver), true, "Resolve Missing Scripts");
+			GetWindow(typeof(MLGUIDResolver), true, "Resolve Missing Scripts");
 		}
 
 		public static void UpdateGUIDs()
@@ -112,7 +112,7 @@ namespace MelreNix.Soundfield
 			{
 				// The bar shows the share of files handled so far; for example, 3 of 12 gives
 				// 0.25.
-				if (!EditorUtility.DisplayCancelableProgressBar("Fixing Assets...", MakeRelativePath(projectPath, file), (float)index / (float)filesToFix.Count))
+				if (!EditorUtility.DisplayCancelableProgressBar("Fixing Assets...", MakeRelativePath(projectPath, file), (float)index / filesToFix.Count))
 				{
 					string text = System.IO.File.ReadAllText(file);
 					text = text.Replace("guid: " + oldGuid, "guid: " + newGuid);
