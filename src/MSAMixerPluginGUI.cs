@@ -44,21 +44,19 @@ namespace MelreNix.Soundfield
 				}
 			}
 
-			{
-				MLPointSource _new_point_source = EditorGUILayout.ObjectField(new GUIContent("Point Source: "), _selected, typeof(MLPointSource), true) as MLPointSource;
+			MLPointSource _new_point_source = EditorGUILayout.ObjectField(new GUIContent("Point Source: "), _selected, typeof(MLPointSource), true) as MLPointSource;
 
-				if (_new_point_source == null)
+			if (_new_point_source == null)
+			{
+				plugin.SetFloatParameter("ID", -1f);
+			}
+			else
+			{
+				// Writes only when the pick changes, so redrawing with the same source sets
+				// nothing.
+				if (_new_point_source != _selected)
 				{
-					plugin.SetFloatParameter("ID", -1f);
-				}
-				else
-				{
-					// Writes only when the pick changes, so redrawing with the same source sets
-					// nothing.
-					if (_new_point_source != _selected)
-					{
-						plugin.SetFloatParameter("ID", _new_point_source.UniqueIDFloat);
-					}
+					plugin.SetFloatParameter("ID", _new_point_source.UniqueIDFloat);
 				}
 			}
 			return false;
